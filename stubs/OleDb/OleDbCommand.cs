@@ -73,7 +73,7 @@ namespace System.Data.OleDb {
 		/// only. A text that starts with = is a FoxPro expression: it becomes a SELECT of that
 		/// expression, and its strings in double quotes become SQL strings.
 		/// </summary>
-		internal static string Translate(string text) {
+		private static string Translate(string text) {
 			bool expression = text.StartsWith("=");
 			StringBuilder sql = new StringBuilder(expression ? "SELECT " : "");
 			int marks = 0;

@@ -38,6 +38,7 @@ namespace Microsoft.Data.FoxClient.Tests {
 		public void TablesViewsAndFieldsComeWithTheirProperties() {
 			using (FoxConnection connection = OpenDatabase()) {
 				DataTable tables = connection.GetSchema("Tables");
+				Assert.Equal(2, tables.Rows.Count);
 				Assert.Equal(new object[] { "customer", "orders" }, new[] { tables.Rows[0]["TableName"], tables.Rows[1]["TableName"] });
 				Assert.Equal("num", connection.GetSchema("Tables", new[] { "ORDERS" }).Rows[0]["PrimaryKey"]);
 
