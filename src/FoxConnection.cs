@@ -35,6 +35,11 @@ namespace Microsoft.Data.FoxClient {
 		/// </summary>
 		private static DataTable _metaDataCollections;
 
+		/// <summary>
+		/// Guards the lazy building of the static schema members, so no thread sees them half filled
+		/// </summary>
+		private static readonly object _schemaLock = new object();
+
 		#endregion
 
 		#region Properties
@@ -120,8 +125,10 @@ namespace Microsoft.Data.FoxClient {
 		private static IDictionary<string, string[]> Restrictions {
 
 			get {
-				if (_restrictions == null)
-					InitRestrictions();
+				lock (_schemaLock) {
+					if (_restrictions == null)
+						InitRestrictions();
+				}
 				return _restrictions;
 			}
 		}
@@ -129,8 +136,10 @@ namespace Microsoft.Data.FoxClient {
 		private static IDictionary<string, string[]> SupportedCollectionsProperties {
 
 			get {
-				if (_supportedCollectionsProperties == null)
-					InitSupportedObjects();
+				lock (_schemaLock) {
+					if (_supportedCollectionsProperties == null)
+						InitSupportedObjects();
+				}
 				return _supportedCollectionsProperties;
 			}
 		}
@@ -138,8 +147,10 @@ namespace Microsoft.Data.FoxClient {
 		private static IDictionary<string, Type[]> PropertyTypes {
 
 			get {
-				if (_propertyTypes == null)
-					InitSupportedObjects();
+				lock (_schemaLock) {
+					if (_propertyTypes == null)
+						InitSupportedObjects();
+				}
 				return _propertyTypes;
 			}
 		}
@@ -151,23 +162,25 @@ namespace Microsoft.Data.FoxClient {
 		private static DataTable MetaDataCollections {
 
 			get {
-				if (_metaDataCollections == null) {
-					_metaDataCollections = CreateSchema();
-					//Filling the database schema.
-					foreach (string collectionName in SupportedCollectionsProperties.Keys) {
-						DataRow tableInfo = _metaDataCollections.NewRow();
+				lock (_schemaLock) {
+					if (_metaDataCollections == null) {
+						_metaDataCollections = CreateSchema();
+						//Filling the database schema.
+						foreach (string collectionName in SupportedCollectionsProperties.Keys) {
+							DataRow tableInfo = _metaDataCollections.NewRow();
 
-						tableInfo["CollectionName"] = collectionName;
-						if (Restrictions.ContainsKey(collectionName)) {
-							tableInfo["NumberOfRestrictions"] = Restrictions[collectionName].Length;
-							//Because MS Fox Provider has not any means to determine the difference between collection restrictions and collection indentifiers, I'll adopt the same value of NumberOfRestrictions to NumberOfIdentifiers.
-							tableInfo["NumberOfIdentifiers"] = tableInfo["NumberOfRestrictions"];
+							tableInfo["CollectionName"] = collectionName;
+							if (Restrictions.ContainsKey(collectionName)) {
+								tableInfo["NumberOfRestrictions"] = Restrictions[collectionName].Length;
+								//Because MS Fox Provider has not any means to determine the difference between collection restrictions and collection indentifiers, I'll adopt the same value of NumberOfRestrictions to NumberOfIdentifiers.
+								tableInfo["NumberOfIdentifiers"] = tableInfo["NumberOfRestrictions"];
+							}
+							else {
+								tableInfo["NumberOfRestrictions"] = 0;
+								tableInfo["NumberOfIdentifiers"] = 0;
+							}
+							_metaDataCollections.Rows.Add(tableInfo);
 						}
-						else {
-							tableInfo["NumberOfRestrictions"] = 0;
-							tableInfo["NumberOfIdentifiers"] = 0;
-						}
-						_metaDataCollections.Rows.Add(tableInfo);
 					}
 				}
 				return _metaDataCollections;
