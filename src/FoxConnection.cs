@@ -675,7 +675,7 @@ namespace Microsoft.Data.FoxClient {
 
 		private static DataTable CreateSchema() {
 
-			DataTable _metaDataCollections = new DataTable();
+			DataTable metaDataCollections = new DataTable();
 
 			DataColumn colCollectionName = new DataColumn();
 			colCollectionName.DataType = typeof(string);
@@ -684,7 +684,7 @@ namespace Microsoft.Data.FoxClient {
 			colCollectionName.Caption = "CollectionName";
 			colCollectionName.ReadOnly = true;
 			colCollectionName.Unique = true;
-			_metaDataCollections.Columns.Add(colCollectionName);
+			metaDataCollections.Columns.Add(colCollectionName);
 
 			DataColumn colNumberOfRestrictions = new DataColumn();
 			colNumberOfRestrictions.DataType = typeof(int);
@@ -693,7 +693,7 @@ namespace Microsoft.Data.FoxClient {
 			colNumberOfRestrictions.Caption = "NumberOfRestrictions";
 			colNumberOfRestrictions.ReadOnly = true;
 			colNumberOfRestrictions.Unique = false;
-			_metaDataCollections.Columns.Add(colNumberOfRestrictions);
+			metaDataCollections.Columns.Add(colNumberOfRestrictions);
 
 			DataColumn colNumberOfIdentifiers = new DataColumn();
 			colNumberOfIdentifiers.DataType = typeof(int);
@@ -702,9 +702,9 @@ namespace Microsoft.Data.FoxClient {
 			colNumberOfIdentifiers.Caption = "NumberOfIdentifiers";
 			colNumberOfIdentifiers.ReadOnly = true;
 			colNumberOfIdentifiers.Unique = false;
-			_metaDataCollections.Columns.Add(colNumberOfIdentifiers);
+			metaDataCollections.Columns.Add(colNumberOfIdentifiers);
 
-			return _metaDataCollections;
+			return metaDataCollections;
 		}
 
 		private void GetProperties(string collectionName, string collectionType, string collectionKey, DataRow row, int startIndex, int endIndex) {
@@ -1009,11 +1009,9 @@ namespace Microsoft.Data.FoxClient {
 			//Create de thesis table.
 			DataTable restrictionSchema = CreateSchemaStructure("Restrictions");
 
-			string collectionName;
 			int num;
 			string[] restrictions;
-			foreach (string collectionName_loopVariable in Restrictions.Keys) {
-				collectionName = collectionName_loopVariable;
+			foreach (string collectionName in Restrictions.Keys) {
 				num = 0;
 				restrictions = Restrictions[collectionName];
 				foreach (string restriction in restrictions) {
