@@ -55,18 +55,16 @@ namespace Microsoft.Data.FoxClient {
 		/// <returns>The quoted identifier, with embedded quotes properly escaped.</returns>
 		/// <param name="unquotedIdentifier">The string representing the unquoted identifier.</param>
 		public override string QuoteIdentifier( string unquotedIdentifier ) {
-			string identifier = unquotedIdentifier;
-
 			// A name already wrapped in backticks is returned as it is, without escaping; a lone
 			// backtick also counts as wrapped here.
-			if( ( identifier.StartsWith( "`" ) && identifier.EndsWith( "`" ) ) ) 
+			if( ( unquotedIdentifier.StartsWith( "`" ) && unquotedIdentifier.EndsWith( "`" ) ) ) 
 			{
-				return identifier;
+				return unquotedIdentifier;
 			} 
 			else
 			{
         // Embedded backticks are doubled, so a`b becomes `a``b`.
-        return QuotePrefix + identifier.Replace( QuoteSuffix, QuoteSuffix + QuoteSuffix ) + QuoteSuffix;
+        return QuotePrefix + unquotedIdentifier.Replace( QuoteSuffix, QuoteSuffix + QuoteSuffix ) + QuoteSuffix;
 			}
 		}
 

@@ -467,10 +467,7 @@ namespace Microsoft.Data.FoxClient {
 		protected override DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) {
 
 			try {
-				OleDbTransaction oleDbTransaction = _oleDbConnection.BeginTransaction(isolationLevel);
-				FoxTransaction foxTransaction = new FoxTransaction(oleDbTransaction, this);
-
-				return foxTransaction;
+				return new FoxTransaction(_oleDbConnection.BeginTransaction(isolationLevel), this);
 			}
 			catch (OleDbException ex) {
 				throw new FoxException(ex.Message, ex);
@@ -481,9 +478,7 @@ namespace Microsoft.Data.FoxClient {
 		/// The Fox command wraps an OLE DB command created on the same underlying connection.
 		/// </summary>
 		protected override DbCommand CreateDbCommand() {
-			FoxCommand foxCommand = new FoxCommand(_oleDbConnection.CreateCommand(), this);
-
-			return foxCommand;
+			return new FoxCommand(_oleDbConnection.CreateCommand(), this);
 		}
 
 		#endregion
