@@ -72,7 +72,7 @@ namespace Microsoft.Data.FoxClient {
 		#region Public members implementation
 
 		//Override methods
-		#region DbConnecction implementation
+		#region DbConnection implementation
 
 		public override string ConnectionString {
 			get { return _foxConnStringBuilder.ConnectionString; }
@@ -905,23 +905,23 @@ namespace Microsoft.Data.FoxClient {
 
 			foreach (DataRow fileTable in fileTables.Rows) {
 				DataTable fileFields = _oleDbConnection.GetSchema("Columns", new string[] { null, null, fileTable["TABLE_NAME"].ToString(), fieldName });
-				foreach (DataRow fileFild in fileFields.Rows) {
+				foreach (DataRow fileField in fileFields.Rows) {
 					// The provider's column restriction is backed by this exact name check, which
 					// ignores case.
-					if ((fieldName == null) || (fieldName.Equals(fileFild["COLUMN_NAME"] as string, StringComparison.OrdinalIgnoreCase))) {
+					if ((fieldName == null) || (fieldName.Equals(fileField["COLUMN_NAME"] as string, StringComparison.OrdinalIgnoreCase))) {
 						DataRow newRow = fieldSchema.NewRow();
 
-						newRow["FieldName"] = fileFild["COLUMN_NAME"];
-						newRow["TableName"] = fileFild["TABLE_NAME"];
-						newRow["DataType"] = FoxUtilities.ConvertOleDbCodeTypeToFoxType(fileFild["DATA_TYPE"].ToString());
-						newRow["Ordinal"] = fileFild["ORDINAL_POSITION"];
-						if (fileFild["CHARACTER_MAXIMUM_LENGTH"].ToString().Equals("")) {
-							newRow["Width"] = fileFild["NUMERIC_PRECISION"];
+						newRow["FieldName"] = fileField["COLUMN_NAME"];
+						newRow["TableName"] = fileField["TABLE_NAME"];
+						newRow["DataType"] = FoxUtilities.ConvertOleDbCodeTypeToFoxType(fileField["DATA_TYPE"].ToString());
+						newRow["Ordinal"] = fileField["ORDINAL_POSITION"];
+						if (fileField["CHARACTER_MAXIMUM_LENGTH"].ToString().Equals("")) {
+							newRow["Width"] = fileField["NUMERIC_PRECISION"];
 						}
 						else {
-							newRow["Width"] = fileFild["CHARACTER_MAXIMUM_LENGTH"];
+							newRow["Width"] = fileField["CHARACTER_MAXIMUM_LENGTH"];
 						}
-						newRow["Decimal"] = fileFild["NUMERIC_SCALE"];
+						newRow["Decimal"] = fileField["NUMERIC_SCALE"];
 
 						GetProperties(newRow["TableName"].ToString() + "." + newRow["FieldName"].ToString(), "FIELD", "TableFields", newRow, 6, 14);
 
@@ -976,13 +976,13 @@ namespace Microsoft.Data.FoxClient {
 
 			foreach (DataRow fileView in fileViews.Rows) {
 				DataTable fileFields = _oleDbConnection.GetSchema("Columns", new string[] { null, null, fileView["TABLE_NAME"].ToString(), fieldName });
-				foreach (DataRow fileFild in fileFields.Rows) {
-					if ((fieldName == null) || (fieldName.Equals(fileFild["COLUMN_NAME"] as string, StringComparison.OrdinalIgnoreCase))) {
+				foreach (DataRow fileField in fileFields.Rows) {
+					if ((fieldName == null) || (fieldName.Equals(fileField["COLUMN_NAME"] as string, StringComparison.OrdinalIgnoreCase))) {
 						DataRow newRow = fieldSchema.NewRow();
 
-						newRow["FieldName"] = fileFild["COLUMN_NAME"];
-						newRow["ViewName"] = fileFild["TABLE_NAME"];
-						newRow["Ordinal"] = fileFild["ORDINAL_POSITION"];
+						newRow["FieldName"] = fileField["COLUMN_NAME"];
+						newRow["ViewName"] = fileField["TABLE_NAME"];
+						newRow["Ordinal"] = fileField["ORDINAL_POSITION"];
 						FillDataTypeWidthDecimalColumn(newRow, newRow["ViewName"].ToString() + "." + newRow["FieldName"].ToString());
 
 						GetProperties(newRow["ViewName"].ToString() + "." + newRow["FieldName"].ToString(), "FIELD", "ViewFields", newRow, 6, 15);
